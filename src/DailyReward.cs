@@ -1,0 +1,58 @@
+using System;
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// Shows the daily prompt when no play date is saved or the saved date falls on an earlier calendar
+/// day.
+/// </summary>
+public class DailyReward : MonoBehaviour
+{
+    public GameObject DailyRewardMessage;
+    public Transform Icon;
+
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+        DailyRewardMessage.SetActive(false);
+        CheckDate();
+    }
+    public void CheckDate()
+    {
+        string lastDate = Service.instance.data.lastPlayedDate;
+        if (lastDate == string.Empty)
+        {
+            ShowRewardUI(); return;
+        }
+       // Parsed with the current culture to match the string written by Convert.ToString in
+       // GetReward. Only the local date part is compared.
+       var date_1 = Convert.ToDateTime(lastDate);
+        DateTime date_2 = System.DateTime.Now;
+
+        DateTime savedDay = date_1.Date;
+        DateTime currentDay = date_2.Date;
+
+        if (savedDay != currentDay)
+        {
+            ShowRewardUI();
+        }
+    }
+    public void ShowRewardUI()
+    {
+        DailyRewardMessage.SetActive(true);
+        float timing = 5f;
+        // Both loops run forever until their tweens are killed.
+        Icon.DOLocalRotate(new Vector3(0, 0, 360), timing, RotateMode.LocalAxisAdd).SetLoops(-1).SetEase(Ease.OutQuart);
+        Icon.DOPunchScale(new Vector3(.3f, .3f, .3f), timing/2, 0, 1).SetLoops(-1).SetEase(Ease.OutQuart);
+   
+    }
+
+    public void GetReward()
+    {
+        MenuController.data.OpenPanel("roulette");
+        // The day counts as claimed as soon as the wheel opens.
+        Service.instance.data.lastPlayedDate = Convert.ToString(System.DateTime.Now);
+    }
+}
