@@ -81,6 +81,7 @@ public class ControllerMultiplayer : MonoBehaviour
     {
         thisAudio = GetComponent<AudioSource>();
         gamePanel.SetActive(false);
+        helpPanel.SetActive(PlayerPrefs.GetInt("multiplayerHideHelp", 0) == 0);
     }
     void Update()
     {
@@ -162,6 +163,7 @@ public class ControllerMultiplayer : MonoBehaviour
         if (clear || floored) { resultScore *= 2; }
         if (floored && clear) { resultScore *= 3; }
 
+        ScoreWork(resultScore, activePlayerID, clear, floored);
     }
     private void Fail()
     {
@@ -170,6 +172,7 @@ public class ControllerMultiplayer : MonoBehaviour
             Debug.Log("[MyLog]Wrong fail");
             return;
         }
+        ScoreWork(0, activePlayerID, false, false);
     }
 
     //СЮДА приходит ВСЯ обработка очков и действий
@@ -408,6 +411,7 @@ public class ControllerMultiplayer : MonoBehaviour
         {
             winnerPlayerID = p1_score > p2_score ? 1 : 2;
         }
+        Debug.Log("[MyLog] GameOver, winner " + winnerPlayerID);
     }
     public void TechOver()//Принудительный выход, например, тех. окончание
     {
@@ -454,5 +458,7 @@ public class ControllerMultiplayer : MonoBehaviour
     }
     public void LostBet()
     {
+        Service.instance.data.basketcoins -= roomBet;
+        Service.instance.data.Save();
     }
 }

@@ -15,4 +15,13 @@ public class DataFile
     public List<int> OpenedBalls;
     public string lastPlayedDate;
     public string customLanguage;
+
+    /// <summary>
+    /// Writes the player state to PlayerPrefs, where Service reads it back at start.
+    /// </summary>
+    public void Save()
+    {
+        UnityEngine.PlayerPrefs.SetString("data", UnityEngine.JsonUtility.ToJson(this));
+        UnityEngine.PlayerPrefs.Save();
+    }
 }

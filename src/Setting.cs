@@ -34,6 +34,7 @@ public class Setting : MonoBehaviour
         // goes back to 10 so random mode persists.
         SetSetting(Random.Range(0, 4));
         current_id = 10;
+        PlayerPrefs.SetInt("setting_id", current_id);
     }
     public void SetSetting(int id)
     {
@@ -43,6 +44,7 @@ public class Setting : MonoBehaviour
             settings[i].SetActive(i == id ? true : false);
         }
         current_id = id;
+        PlayerPrefs.SetInt("setting_id", current_id);
 
         Camera.main.backgroundColor = Color.white;
     }

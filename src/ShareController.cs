@@ -1,8 +1,8 @@
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.Analytics;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
+using SA.CrossPlatform.Social;
+using SA.Foundation.Templates;
 
 public class ShareController : MonoBehaviour
 {
@@ -23,6 +23,11 @@ public class ShareController : MonoBehaviour
     }
     public void ShareText(string text)
     {
+        UM_ShareDialogBuilder b = new UM_ShareDialogBuilder();
+        b.SetText(text);
+        UM_SocialService.SharingClient.SystemSharingDialog(b, (SA_Result result) => {
+            Debug.Log(result.IsSucceeded ? "Sharing started " : "Failed to share: " + result.Error.FullMessage);
+        });
     }
 
 }

@@ -9,12 +9,10 @@ using DG.Tweening;
 
 using SA.CrossPlatform.GameServices;
 using SA.Foundation.Templates;
-using SA.Android.Notifications;
 using SA.Android.GMS.Common.Images;
 
 using SA.iOS.GameKit;
 
-using SA.iOS.Foundation;
 
 
 
