@@ -154,6 +154,13 @@ public class ControllerMultiplayer : MonoBehaviour
     //Получаем событие ГОЛ
     private void Goal(float distance, float height, bool floored, bool clear, bool special)
     {
+        ScoreWork(GoalScore(distance, floored, clear), activePlayerID, clear, floored);
+    }
+    /// <summary>
+    /// Plays the goal sound and counts the shot; the single-player rounds count their goals here too.
+    /// </summary>
+    public static int GoalScore(float distance, bool floored, bool clear)
+    {
         if (clear) { SoundController.data.playClearGoal(); }
         else { SoundController.data.playGoal(); }
 
@@ -162,8 +169,7 @@ public class ControllerMultiplayer : MonoBehaviour
         int resultScore = (int)distance;
         if (clear || floored) { resultScore *= 2; }
         if (floored && clear) { resultScore *= 3; }
-
-        ScoreWork(resultScore, activePlayerID, clear, floored);
+        return resultScore;
     }
     private void Fail()
     {

@@ -20,18 +20,9 @@ public class ControllerSingleplayer : MonoBehaviour
         Ball.OnFail -= Fail;
     }
 
-    /// <summary>
-    /// Counted as ControllerMultiplayer.Goal counts a shot.
-    /// </summary>
     private void Goal(float distance, float height, bool floored, bool clear, bool special)
     {
-        if (clear) { SoundController.data.playClearGoal(); }
-        else { SoundController.data.playGoal(); }
-
-        int resultScore = (int)distance;
-        if (clear || floored) { resultScore *= 2; }
-        if (floored && clear) { resultScore *= 3; }
-
+        int resultScore = ControllerMultiplayer.GoalScore(distance, floored, clear);
         score += resultScore;
         goals++;
         Debug.Log("[MyLog] Goal +" + resultScore + ", score " + score);

@@ -7,7 +7,7 @@ using UnityEngine;
 using SA.Foundation.Templates;
 using SA.CrossPlatform.GameServices;
 using static SA.CrossPlatform.GameServices.SignIn;
-using Cb = System.Action<SA.Foundation.Templates.SA_Result>;
+using Callback = System.Action<SA.Foundation.Templates.SA_Result>;
 
 namespace SA.Foundation.Templates
 {
@@ -73,21 +73,21 @@ namespace SA.CrossPlatform.GameServices
     {
         SA_Event OnPlayerUpdated { get; }
         UM_PlayerInfo PlayerInfo { get; }
-        void SingIn(Cb callback);
-        void SignOut(Cb callback);
+        void SingIn(Callback callback);
+        void SignOut(Callback callback);
     }
     public interface UM_iLeaderboardsClient
     {
-        void SubmitScore(string leaderboardId, long score, Cb callback);
+        void SubmitScore(string leaderboardId, long score, Callback callback);
         void LoadLeaderboardScores(string leaderboardId, UM_LeaderboardCollection collection, UM_LeaderboardTimeSpan span, int maxResults, Action<UM_ScoresLoadResult> callback);
-        void ShowUI(string leaderboardId, Cb callback);
-        void ShowUI(Cb callback);
+        void ShowUI(string leaderboardId, Callback callback);
+        void ShowUI(Callback callback);
     }
     public interface UM_iAchievementsClient
     {
-        void Unlock(string achievementId, Cb callback);
-        void Increment(string achievementId, int steps, Cb callback);
-        void ShowUI(Cb callback);
+        void Unlock(string achievementId, Callback callback);
+        void Increment(string achievementId, int steps, Callback callback);
+        void ShowUI(Callback callback);
     }
     public static class UM_GameService
     {
@@ -98,28 +98,28 @@ namespace SA.CrossPlatform.GameServices
     class SignIn : UM_iSignInClient
     {
         // leaderboards.txt lines: board id alias avatar score ticks
-        public static UM_Player Me => UM_GameService.SignInClient.PlayerInfo.Player;
-        public static string Db => Path.Combine(Application.persistentDataPath, "leaderboards.txt");
-        public static List<string[]> Rows => (File.Exists(Db) ? File.ReadAllLines(Db) : new string[0]).Select(l => l.Split('\t')).Where(r => r.Length == 6).ToList();
+        public static UM_Player SignedInPlayer => UM_GameService.SignInClient.PlayerInfo.Player;
+        public static string BoardFile => Path.Combine(Application.persistentDataPath, "leaderboards.txt");
+        public static List<string[]> Rows => (File.Exists(BoardFile) ? File.ReadAllLines(BoardFile) : new string[0]).Select(l => l.Split('\t')).Where(r => r.Length == 6).ToList();
         public static void Log(string s) => Debug.Log("[GameServices] " + s);
-        public static void Run(Cb cb, Action act)
+        public static void IfSignedIn(Callback cb, Action act)
         {
-            if (Me != null)
+            if (SignedInPlayer != null)
             {
                 act();
             }
-            cb?.Invoke(new SA_Result(Me == null ? new SA_Error(1, "not signed in") : null));
+            cb?.Invoke(new SA_Result(SignedInPlayer == null ? new SA_Error(1, "not signed in") : null));
         }
-        public static Texture2D Load(string path, out SA_Error e)
+        public static Texture2D LoadTexture(string path, out SA_Error e)
         {
             e = File.Exists(path) ? null : new SA_Error(2, "no image at " + path);
             return e == null ? new Texture2D(1, 1) { name = Path.GetFileName(path) } : null;
         }
         public SA_Event OnPlayerUpdated { get; } = new();
         public UM_PlayerInfo PlayerInfo { get; } = new();
-        public void SingIn(Cb cb) => Set(new UM_Player { Id = Env("PLAYER_ID", "player1"), Alias = Env("PLAYER_NAME", "Player"), AvatarUrl = Env("PLAYER_AVATAR", "") }, cb);
-        public void SignOut(Cb cb) => Set(null, cb);
-        void Set(UM_Player p, Cb cb)
+        public void SingIn(Callback cb) => Set(new UM_Player { Id = Env("PLAYER_ID", "player1"), Alias = Env("PLAYER_NAME", "Player"), AvatarUrl = Env("PLAYER_AVATAR", "") }, cb);
+        public void SignOut(Callback cb) => Set(null, cb);
+        void Set(UM_Player p, Callback cb)
         {
             PlayerInfo.State = p == null ? 0 : UM_PlayerState.SignedIn;
             PlayerInfo.Player = p;
@@ -131,32 +131,32 @@ namespace SA.CrossPlatform.GameServices
     }
     class Boards : UM_iLeaderboardsClient
     {
-        public void SubmitScore(string id, long score, Cb cb) => Run(cb, () =>
+        public void SubmitScore(string id, long score, Callback cb) => IfSignedIn(cb, () =>
         {
-            File.AppendAllLines(Db, new[] { string.Join("\t", id, Me.Id, Me.Alias, Me.AvatarUrl, score, DateTime.Now.Ticks) });
+            File.AppendAllLines(BoardFile, new[] { string.Join("\t", id, SignedInPlayer.Id, SignedInPlayer.Alias, SignedInPlayer.AvatarUrl, score, DateTime.Now.Ticks) });
             Log($"score {score} submitted to {id}");
         });
         public void LoadLeaderboardScores(string id, UM_LeaderboardCollection c, UM_LeaderboardTimeSpan span, int max, Action<UM_ScoresLoadResult> cb)
         {
             var res = new UM_ScoresLoadResult();
             var from = span == UM_LeaderboardTimeSpan.AllTime ? 0 : DateTime.Now.AddDays(span == 0 ? -1 : -7).Ticks;
-            Run(x => res.Error = x.Error, () => res.Scores = Rows
-                .Where(r => r[0] == id && (c == 0 || r[1] == Me.Id))
+            IfSignedIn(x => res.Error = x.Error, () => res.Scores = Rows
+                .Where(r => r[0] == id && (c == 0 || r[1] == SignedInPlayer.Id))
                 .OrderByDescending(r => long.Parse(r[4])).DistinctBy(r => r[1]).Where(r => long.Parse(r[5]) >= from).Take(max)
                 .Select((r, i) => new UM_Score { Rank = i + 1, Value = long.Parse(r[4]), Date = new DateTime(long.Parse(r[5])), Player = new UM_Player { Id = r[1], Alias = r[2], AvatarUrl = r[3] } })
                 .ToList());
             cb?.Invoke(res);
         }
-        public void ShowUI(string id, Cb cb) => Run(cb, () => Log("leaderboard UI: " + (id ?? "all leaderboards")));
-        public void ShowUI(Cb cb) => ShowUI(null, cb);
+        public void ShowUI(string id, Callback cb) => IfSignedIn(cb, () => Log("leaderboard UI: " + (id ?? "all leaderboards")));
+        public void ShowUI(Callback cb) => ShowUI(null, cb);
     }
     class Achievements : UM_iAchievementsClient
     {
         HashSet<string> done = new();
         Dictionary<string, int> steps = new();
-        public void Unlock(string id, Cb cb) => Run(cb, () => Log($"achievement {id} unlocked" + (done.Add(id) ? "" : " (already)")));
-        public void Increment(string id, int n, Cb cb) => Run(cb, () => Log($"achievement {id} incremented to {steps[id] = steps.GetValueOrDefault(id) + n}"));
-        public void ShowUI(Cb cb) => Run(cb, () => Log($"achievements UI: unlocked {string.Join(", ", done)}; steps {string.Join(", ", steps)}"));
+        public void Unlock(string id, Callback cb) => IfSignedIn(cb, () => Log($"achievement {id} unlocked" + (done.Add(id) ? "" : " (already)")));
+        public void Increment(string id, int n, Callback cb) => IfSignedIn(cb, () => Log($"achievement {id} incremented to {steps[id] = steps.GetValueOrDefault(id) + n}"));
+        public void ShowUI(Callback cb) => IfSignedIn(cb, () => Log($"achievements UI: unlocked {string.Join(", ", done)}; steps {string.Join(", ", steps)}"));
     }
 }
 
@@ -172,7 +172,7 @@ namespace SA.CrossPlatform.Social
     }
     public interface UM_iNativeSharingClient
     {
-        void SystemSharingDialog(UM_ShareDialogBuilder builder, Cb callback);
+        void SystemSharingDialog(UM_ShareDialogBuilder builder, Callback callback);
     }
     public static class UM_SocialService
     {
@@ -180,7 +180,7 @@ namespace SA.CrossPlatform.Social
     }
     class Sharing : UM_iNativeSharingClient
     {
-        public void SystemSharingDialog(UM_ShareDialogBuilder b, Cb cb)
+        public void SystemSharingDialog(UM_ShareDialogBuilder b, Callback cb)
         {
             Debug.Log($"[Share] {b.Text} {b.Url}".TrimEnd() + (b.Images.Any() ? " [image]" : ""));
             cb?.Invoke(new SA_Result());
@@ -197,7 +197,7 @@ namespace SA.Android.GMS.Common.Images
     public class AN_ImageManager
     {
         public void LoadImage(string url, Action<AN_ImageLoadResult> callback) =>
-            callback?.Invoke(new AN_ImageLoadResult { Image = Load(url, out var e), Error = e });
+            callback?.Invoke(new AN_ImageLoadResult { Image = LoadTexture(url, out var e), Error = e });
     }
 }
 
@@ -216,6 +216,6 @@ namespace SA.iOS.GameKit
         public ISN_GKPlayer(string playerId) => PlayerID = playerId;
         public string PlayerID;
         public void LoadPhoto(GKPhotoSize size, Action<ISN_GKImageLoadResult> callback) =>
-            callback?.Invoke(new ISN_GKImageLoadResult { Image = Load(Rows.LastOrDefault(r => r[1] == PlayerID)?[3], out var e), Error = e });
+            callback?.Invoke(new ISN_GKImageLoadResult { Image = LoadTexture(Rows.LastOrDefault(r => r[1] == PlayerID)?[3], out var e), Error = e });
     }
 }
