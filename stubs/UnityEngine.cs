@@ -16,9 +16,6 @@ namespace UnityEngine
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator *(Vector2 a, float f) => new Vector2(a.x * f, a.y * f);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override string ToString() => $"({x:0.##}, {y:0.##})";
@@ -316,23 +313,17 @@ namespace UnityEngine
         public bool enabled = true;
     }
 
-    public class YieldInstruction { }
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class Coroutine { }
 
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
         public void Invoke(string method, float delay) => Engine.timers.Add((this, Time.time + delay, null, method));
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            Engine.Step(this, routine);
-            return new Coroutine();
-        }
+        public void StartCoroutine(IEnumerator routine) => Engine.Step(this, routine);
     }
 
     /// <summary>The player's part: scenes by build index, the frame loop, contacts and lifecycle calls.</summary>
