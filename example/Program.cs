@@ -100,7 +100,7 @@ public static class Program
     static void Click(GameObject target, string method, string[] args)
     {
         string[] name = method.Split('.');
-        foreach (MonoBehaviour component in target.GetComponent<Transform>().GetComponentsInChildren<MonoBehaviour>().Where(c => c.gameObject == target && (name.Length == 1 || c.GetType().Name == name[0])))
+        foreach (MonoBehaviour component in target.transform.GetComponentsInChildren<MonoBehaviour>().Where(c => c.gameObject == target && (name.Length == 1 || c.GetType().Name == name[0])))
         {
             foreach (MethodInfo m in component.GetType().GetMethods().Where(m => m.Name == name[^1] && m.GetParameters().Length == args.Length).OrderBy(m => m.GetParameters().Any(p => p.ParameterType != typeof(string))))
             {

@@ -20,10 +20,14 @@ public class Shooter : MonoBehaviour
     List<GameObject> balls = new List<GameObject>();
     List<GameObject> aimDots = new List<GameObject>();
     Vector3 pressPosition;
+    ControllerMultiplayer match;
 
+    void Start()
+    {
+        match = GameController.data.GetComponent<ControllerMultiplayer>();
+    }
     void Update()
     {
-        ControllerMultiplayer match = GameController.data.GetComponent<ControllerMultiplayer>();
         if (!GameController.data.isPlaying || match && (match.activePlayerID != playerID || !match.switched))
         {
             return;

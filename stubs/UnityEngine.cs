@@ -104,7 +104,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => !mouse && mouseBefore;
     }
 
-    /// <summary>Kept in one file, written on every change, so that the next run finds the values.</summary>
+    /// <summary>Kept in one file, written on Save and when the run ends, so that the next run finds the values.</summary>
     public static class PlayerPrefs
     {
         static Dictionary<string, string> values;
@@ -116,7 +116,7 @@ namespace UnityEngine
         public static string GetString(string key, string fallback = "") => All.TryGetValue(key ?? "", out string v) ? v : fallback;
         public static int GetInt(string key, int fallback = 0) => HasKey(key) ? int.Parse(GetString(key)) : fallback;
         public static void SetInt(string key, int value) => SetString(key, value.ToString());
-        public static void SetString(string key, string value) { All[key ?? ""] = value; Save(); }
+        public static void SetString(string key, string value) => All[key ?? ""] = value;
         public static void Save() => File.WriteAllLines(file, All.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
         /// <summary>Host: forget the cached values (a new process).</summary>
         public static void Reload() => values = null;
@@ -429,13 +429,14 @@ namespace UnityEngine
         public static void Press(string key) => Input.keys.Add(key);
         public static void Mouse(bool down, Vector3 position) { Input.mouse = down; Input.mousePosition = position; }
 
-        /// <summary>Ends the run: OnApplicationQuit, then every object goes, as when the process ends.</summary>
+        /// <summary>Ends the run: OnApplicationQuit, every object goes and PlayerPrefs are written, as when the process ends.</summary>
         public static void Quit()
         {
             foreach (MonoBehaviour b in Live().ToList()) Call(b, "OnApplicationQuit");
             foreach (GameObject go in roots.ToList()) go.Remove();
             timers.Clear();
             SceneManager.Clear();
+            PlayerPrefs.Save();
             PlayerPrefs.Reload();
         }
     }
