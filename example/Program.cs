@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -49,7 +50,7 @@ public static class Program
         switch (w[0])
         {
             case "wait":
-                Engine.Run(float.Parse(w[1]));
+                Engine.Run(float.Parse(w[1], CultureInfo.InvariantCulture));
                 return;
             case "click":
                 Click(Find(w[1]), w[2], w.Skip(3).ToArray());
@@ -62,7 +63,7 @@ public static class Program
                 Engine.Press(w[1]);
                 break;
             case "drag":
-                float[] p = w.Skip(1).Select(float.Parse).ToArray();
+                float[] p = w.Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
                 Engine.Mouse(true, new Vector3(p[0], p[1], 0f));
                 Engine.Frame(1 / 60f);
                 Engine.Mouse(true, new Vector3(p[2], p[3], 0f));

@@ -197,7 +197,7 @@ public class ControllerMultiplayer : MonoBehaviour
             return;
         }
 
-        if (clear || floored)
+        if (clear != floored)
         {
             curStatsImage.color = Color.yellow;
             // The popup shows the base recovered from the doubled score, so 14 shows "7x2".
@@ -205,6 +205,7 @@ public class ControllerMultiplayer : MonoBehaviour
         }
         else if (clear && floored)
         {
+            curStatsImage.color = Color.yellow;
             pop_t_targetScore.text = (resultScore / 3).ToString() + "x3";
         }
         else
@@ -405,6 +406,7 @@ public class ControllerMultiplayer : MonoBehaviour
         DOTween.KillAll();
         p1_shooter.ClearBalls();
         p2_shooter.ClearBalls();
+        GameController.data.isPlaying = false;
         gamePanel.SetActive(false);
       
         // A tie leaves winnerPlayerID at 0.
@@ -425,8 +427,11 @@ public class ControllerMultiplayer : MonoBehaviour
         GameController.data.isPlaying = false;
         gamePanel.SetActive(false);
         roomPanel.SetActive(true);
-        // Pending score callbacks are dropped, so shots still animating are not added.
+        // Pending score callbacks, turn switches and the game-over routine are dropped, so shots
+        // still animating are not added.
         DOTween.KillAll();
+        CancelInvoke();
+        StopAllCoroutines();
         p1_shooter.ClearBalls();
         p2_shooter.ClearBalls();
     }
@@ -456,6 +461,8 @@ public class ControllerMultiplayer : MonoBehaviour
         currentRound = totalShots / 2;
         if (currentRound == gameRounds)
         {
+            // No turn follows the last shot.
+            CancelInvoke("SwithToActivePlayer");
             StartCoroutine(GameOver());
             return;
         }

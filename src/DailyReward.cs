@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using DG.Tweening;
 
@@ -22,13 +23,13 @@ public class DailyReward : MonoBehaviour
     public void CheckDate()
     {
         string lastDate = Service.instance.data.lastPlayedDate;
-        if (lastDate == string.Empty)
+        // Written and read with the invariant culture, so a change of device language keeps it
+        // readable; a date saved in another form counts as an earlier day. Only the local date
+        // part is compared.
+        if (lastDate == string.Empty || !DateTime.TryParse(lastDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date_1))
         {
             ShowRewardUI(); return;
         }
-       // Parsed with the current culture to match the string written by Convert.ToString in
-       // GetReward. Only the local date part is compared.
-       var date_1 = Convert.ToDateTime(lastDate);
         DateTime date_2 = System.DateTime.Now;
 
         DateTime savedDay = date_1.Date;
@@ -53,6 +54,6 @@ public class DailyReward : MonoBehaviour
     {
         MenuController.data.OpenPanel("roulette");
         // The day counts as claimed as soon as the wheel opens.
-        Service.instance.data.lastPlayedDate = Convert.ToString(System.DateTime.Now);
+        Service.instance.data.lastPlayedDate = Convert.ToString(System.DateTime.Now, CultureInfo.InvariantCulture);
     }
 }

@@ -84,10 +84,11 @@ public class MenuController : MonoBehaviour {
 		// hides it.
 		SwithPlayServiceMenu();
 
-        OpenPanel(StartUpPanel);
-
-		// Overrides whatever OpenPanel set, so escape and toggle checks start from the main panel.
+		// Main counts as open first, so OpenPanel hides it when another panel starts up and escape
+		// returns from that panel to main.
 		_panelActive=panelMain;
+
+        OpenPanel(StartUpPanel);
 
 		// Ball prefabs are named from 1, so stored ID 0 loads ball_1.
 		ballPrefab = Resources.Load("Balls/ball_"+(Service.instance.data.currentBallID+1).ToString()) as GameObject;

@@ -83,6 +83,11 @@ public class SharedUIController : MonoBehaviour
         DontDestroyOnLoad(SharedCanvas);
     }
 
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
     private void Start()
     {
         SharedCanvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
@@ -507,8 +512,9 @@ public class SharedUIController : MonoBehaviour
 
     public void PlusTextTravel(RectTransform plusText, Vector3 startPos, GameObject target)
     {
-        // Kills running tweens on plusText so repeated calls do not stack.
-        DOTween.Kill(plusText);
+        // Completes the running sequence on plusText so repeated calls do not stack and the
+        // target's punch ends at its own scale.
+        DOTween.Kill(plusText, true);
 
         plusText.localScale = Vector3.zero;
 
@@ -527,7 +533,7 @@ public class SharedUIController : MonoBehaviour
 
         Vector3 endPlus = WorldToCanvasPosition(target.transform.position, GameController.data.Canvas);
 
-        Sequence tweenSequence = DOTween.Sequence();
+        Sequence tweenSequence = DOTween.Sequence().SetTarget(plusText);
 
         // Scale and spin take 0.75 s and the move takes 1 s. The shrink and the target's punch
         // start at 1 s, so the whole sequence lasts 2 s.
@@ -553,7 +559,7 @@ public class SharedUIController : MonoBehaviour
 
         plusText.localRotation = Quaternion.Euler(0, 0, -179);
 
-        Sequence tweenSequence = DOTween.Sequence();
+        Sequence tweenSequence = DOTween.Sequence().SetTarget(plusText);
         tweenSequence.Append(plusText.DOScale(Vector3.one, 0.75f).SetEase(Ease.OutBack)).
                                                 Join(plusText.DOLocalRotate(Vector3.zero, 0.75f).SetEase(Ease.OutBack)).
                                                 Append(plusText.DOScale(Vector3.zero, 0.3f).SetEase(Ease.OutBack));

@@ -143,10 +143,14 @@ namespace DG.Tweening
             new Tweener(null, () => new Vector3(g(), 0, 0), v => s((int)Math.Round(v.x)), new Vector3(end, 0, 0), d);
         public static Sequence Sequence() => new Sequence();
 
-        public static void Kill(object target)
+        public static void Kill(object target, bool complete = false)
         {
             foreach (Tween t in running.ToArray())
-                if (t.target == target) { t.killed = true; running.Remove(t); }
+                if (t.target == target)
+                {
+                    if (complete) t.Set(t.Len);
+                    t.killed = true; running.Remove(t);
+                }
         }
 
         public static void KillAll()
@@ -163,6 +167,7 @@ namespace DG.Tweening
         {
             t.loops = n; t.loopType = l; return t;
         }
+        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
         public static T SetDelay<T>(this T t, float d) where T : Tween { t.delay = d; return t; }
         public static T SetUpdate<T>(this T t, bool unscaled) where T : Tween { t.unscaled = unscaled; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback c) where T : Tween { t.onUpdate = c; return t; }

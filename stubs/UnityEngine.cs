@@ -324,6 +324,8 @@ namespace UnityEngine
         internal bool awoken, started;
         public void Invoke(string method, float delay) => Engine.timers.Add((this, Time.time + delay, null, method));
         public void StartCoroutine(IEnumerator routine) => Engine.Step(this, routine);
+        public void CancelInvoke(string method = null) => Engine.timers.RemoveAll(t => t.owner == this && t.routine == null && (method == null || t.method == method));
+        public void StopAllCoroutines() => Engine.timers.RemoveAll(t => t.owner == this && t.routine != null);
     }
 
     /// <summary>The player's part: scenes by build index, the frame loop, contacts and lifecycle calls.</summary>

@@ -86,5 +86,7 @@ public class MatchTests : GameTest
         string output = Run(Throw, "hit Goal", "wait 3", Throw, "hit Goal", "wait 3");
         Assert.Equal(match.p1_score, match.p2_score);
         Assert.Contains("GameOver, winner 0", output);
+        Run("wait 70");
+        Assert.False(GameController.data.isPlaying);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using SA.CrossPlatform.GameServices;
@@ -40,6 +41,16 @@ public class MenuTests : GameTest
         Assert.Null(Find("PanelShop"));
         Run("click MenuController OpenPanel roulette", "click MenuController OpenPanel nowhere");
         Assert.Null(Find("PanelRoulette"));
+        Assert.NotNull(Find("PanelMain"));
+
+        // A menu that starts on another panel shows it alone, and escape leaves it for main.
+        var (scene, build) = Engine.scenes[0];
+        Engine.scenes[0] = (scene, () => { build(); Find("MenuController").GetComponent<MenuController>().StartUpPanel = MenuController.Panels.shop; });
+        Restart();
+        Assert.NotNull(Find("PanelShop"));
+        Assert.Null(Find("PanelMain"));
+        Run("key escape");
+        Assert.Null(Find("PanelShop"));
         Assert.NotNull(Find("PanelMain"));
     }
 
@@ -84,12 +95,27 @@ public class MenuTests : GameTest
         Assert.NotNull(Find("DailyRewardMessage"));
         Run("click DailyReward GetReward");
         Assert.NotNull(Find("PanelRoulette"));
-        Assert.Equal(DateTime.Today, Convert.ToDateTime(Data.lastPlayedDate).Date);
+        Assert.Equal(DateTime.Today, Convert.ToDateTime(Data.lastPlayedDate, CultureInfo.InvariantCulture).Date);
         Restart();
         Assert.Null(Find("DailyRewardMessage"));
-        Data.lastPlayedDate = Convert.ToString(DateTime.Now.AddDays(-1));
+        Data.lastPlayedDate = Convert.ToString(DateTime.Now.AddDays(-1), CultureInfo.InvariantCulture);
         Restart();
         Assert.NotNull(Find("DailyRewardMessage"));
+
+        // Claimed in one device language, read in another.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Run("click DailyReward GetReward");
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Restart();
+            Assert.Null(Find("DailyRewardMessage"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
