@@ -437,7 +437,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Live().ToList()) Call(b, "OnApplicationQuit");
             foreach (GameObject go in roots.ToList()) go.Remove();
             timers.Clear();
-            SceneManager.Clear();
             PlayerPrefs.Save();
             PlayerPrefs.Reload();
         }
@@ -544,7 +543,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int buildIndex) => Engine.pendingScene = buildIndex;
         public static void LoadScene(string name) => LoadScene(Engine.scenes.FindIndex(s => s.name == name));
         internal static void Loaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
-        internal static void Clear() => sceneLoaded = null;
     }
 }
 
