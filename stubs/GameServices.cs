@@ -141,8 +141,8 @@ namespace SA.CrossPlatform.GameServices
             var res = new UM_ScoresLoadResult();
             var from = span == UM_LeaderboardTimeSpan.AllTime ? 0 : DateTime.Now.AddDays(span == 0 ? -1 : -7).Ticks;
             IfSignedIn(x => res.Error = x.Error, () => res.Scores = Rows
-                .Where(r => r[0] == id && (c == 0 || r[1] == SignedInPlayer.Id))
-                .OrderByDescending(r => long.Parse(r[4])).DistinctBy(r => r[1]).Where(r => long.Parse(r[5]) >= from).Take(max)
+                .Where(r => r[0] == id && (c == 0 || r[1] == SignedInPlayer.Id) && long.Parse(r[5]) >= from)
+                .OrderByDescending(r => long.Parse(r[4])).DistinctBy(r => r[1]).Take(max)
                 .Select((r, i) => new UM_Score { Rank = i + 1, Value = long.Parse(r[4]), Date = new DateTime(long.Parse(r[5])), Player = new UM_Player { Id = r[1], Alias = r[2], AvatarUrl = r[3] } })
                 .ToList());
             cb?.Invoke(res);
