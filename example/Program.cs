@@ -105,7 +105,7 @@ public static class Program
         {
             foreach (MethodInfo m in component.GetType().GetMethods().Where(m => m.Name == name[^1] && m.GetParameters().Length == args.Length).OrderBy(m => m.GetParameters().Any(p => p.ParameterType != typeof(string))))
             {
-                object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType)).ToArray();
+                object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
                 m.Invoke(component, values);
                 return;
             }
