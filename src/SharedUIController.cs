@@ -254,11 +254,11 @@ public class SharedUIController : MonoBehaviour
     {
         AN_ImageManager imageManager = new AN_ImageManager();
 
-        imageManager.LoadImage(url, (imaheLoadResult) => {
+        imageManager.LoadImage(url, (imageLoadResult) => {
 
-            if (imaheLoadResult.IsSucceeded)
+            if (imageLoadResult.IsSucceeded)
             {
-                img.texture = imaheLoadResult.Image;
+                img.texture = imageLoadResult.Image;
                 img.gameObject.SetActive(true);
             }
             else
