@@ -66,7 +66,7 @@ public class GameController : MonoBehaviour {
 	string achievementExactly="ACHIEVEMENT_ID_EXACTLY";
 	string achievementPeasInABucket="ACHIEVEMENT_ID_PEAS_IN_A_BUCKET";
 	string achievementClearHundred="ACHIEVEMENT_ID_CLEAR_HUNDRED";
-	string achievementapFits="ACHIEVEMENT_ID_AP_FITS";
+	string achievementApFits="ACHIEVEMENT_ID_AP_FITS";
 	string achievementUnrealSniper="ACHIEVEMENT_ID_UNREAL_SNIPER";
 	string achievementBasketMutant="ACHIEVEMENT_ID_BASKET_MUTANT";
 	string achievementJeweler="ACHIEVEMENT_ID_JEWELER";
@@ -406,7 +406,7 @@ public class GameController : MonoBehaviour {
 			UnlockAchievement(achievementExactly);
 			IncrementAchievement(achievementPeasInABucket);
 			IncrementAchievement(achievementClearHundred);
-			IncrementAchievement(achievementapFits);
+			IncrementAchievement(achievementApFits);
 			IncrementAchievement(achievementUnrealSniper);
 			clearGoalsCombo++;
 		}
