@@ -92,7 +92,7 @@ public class MenuController : MonoBehaviour {
 
 		// Ball prefabs are named from 1, so stored ID 0 loads ball_1.
 		ballPrefab = Resources.Load("Balls/ball_"+(Service.instance.data.currentBallID+1).ToString()) as GameObject;
-		GameObject ball = Instantiate(ballPrefab) as GameObject;
+		GameObject ball = Instantiate(ballPrefab);
 		ball.transform.position=new Vector3(6.45f,4.92f,0f);
 		// The gameplay Ball script is removed so this display ball raises no goal or throw events;
 		// AutoThrow drives it.
