@@ -26,14 +26,12 @@ public class DailyReward : MonoBehaviour
         // Written and read with the invariant culture, so a change of device language keeps it
         // readable; a date saved in another form counts as an earlier day. Only the local date
         // part is compared.
-        if (lastDate == string.Empty || !DateTime.TryParse(lastDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date_1))
+        if (lastDate == string.Empty || !DateTime.TryParse(lastDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime savedDate))
         {
             ShowRewardUI(); return;
         }
-        DateTime date_2 = System.DateTime.Now;
-
-        DateTime savedDay = date_1.Date;
-        DateTime currentDay = date_2.Date;
+        DateTime savedDay = savedDate.Date;
+        DateTime currentDay = DateTime.Now.Date;
 
         if (savedDay != currentDay)
         {
@@ -54,6 +52,6 @@ public class DailyReward : MonoBehaviour
     {
         MenuController.data.OpenPanel("roulette");
         // The day counts as claimed as soon as the wheel opens.
-        Service.instance.data.lastPlayedDate = Convert.ToString(System.DateTime.Now, CultureInfo.InvariantCulture);
+        Service.instance.data.lastPlayedDate = Convert.ToString(DateTime.Now, CultureInfo.InvariantCulture);
     }
 }
