@@ -8,9 +8,7 @@ public class ShareController : MonoBehaviour
 {
     public void ShareAppText()
     {
-        string storeLink = string.Empty;
-
-        storeLink = "market://details?id=" + Application.identifier;
+        string storeLink = "market://details?id=" + Application.identifier;
 
         Analytics.CustomEvent("Share Button Click (Android)");
 
