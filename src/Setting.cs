@@ -41,7 +41,7 @@ public class Setting : MonoBehaviour
         for (int i = 0; i < settings.Count; i++)
         {
             // An out-of-range id deactivates every setting.
-            settings[i].SetActive(i == id ? true : false);
+            settings[i].SetActive(i == id);
         }
         current_id = id;
         PlayerPrefs.SetInt("setting_id", current_id);

@@ -45,9 +45,9 @@ public class SettingTropic : MonoBehaviour
         // Stops the rocking and movement tweens before new ones start.
         DOTween.Kill(Yacht);
 
-        float dir = Yacht.localPosition.x;
+        float currentX = Yacht.localPosition.x;
         // 12 s per unit of distance. For example, from -10 to -33 gives 23 × 12 = 276 s.
-        float duration = (Mathf.Abs(Mathf.Abs(newX) - Mathf.Abs(dir))) * 12f;
+        float duration = Mathf.Abs(Mathf.Abs(newX) - Mathf.Abs(currentX)) * 12f;
 
         Yacht.DORotate(new Vector3(5f, currentYAngle, 2f), 5f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
 
