@@ -121,7 +121,7 @@ namespace SA.CrossPlatform.GameServices
         public void SignOut(Callback cb) => Set(null, cb);
         void Set(UM_Player p, Callback cb)
         {
-            PlayerInfo.State = p == null ? 0 : UM_PlayerState.SignedIn;
+            PlayerInfo.State = p == null ? UM_PlayerState.SignedOut : UM_PlayerState.SignedIn;
             PlayerInfo.Player = p;
             Log(p == null ? "signed out" : $"signed in {p.Id} ({p.Alias})");
             OnPlayerUpdated.Invoke();
@@ -139,9 +139,9 @@ namespace SA.CrossPlatform.GameServices
         public void LoadLeaderboardScores(string id, UM_LeaderboardCollection c, UM_LeaderboardTimeSpan span, int max, Action<UM_ScoresLoadResult> cb)
         {
             var res = new UM_ScoresLoadResult();
-            var from = span == UM_LeaderboardTimeSpan.AllTime ? 0 : DateTime.Now.AddDays(span == 0 ? -1 : -7).Ticks;
+            var from = span == UM_LeaderboardTimeSpan.AllTime ? 0 : DateTime.Now.AddDays(span == UM_LeaderboardTimeSpan.Daily ? -1 : -7).Ticks;
             IfSignedIn(x => res.Error = x.Error, () => res.Scores = Rows
-                .Where(r => r[0] == id && (c == 0 || r[1] == SignedInPlayer.Id) && long.Parse(r[5]) >= from)
+                .Where(r => r[0] == id && (c == UM_LeaderboardCollection.Public || r[1] == SignedInPlayer.Id) && long.Parse(r[5]) >= from)
                 .OrderByDescending(r => long.Parse(r[4])).DistinctBy(r => r[1]).Take(max)
                 .Select((r, i) => new UM_Score { Rank = i + 1, Value = long.Parse(r[4]), Date = new DateTime(long.Parse(r[5])), Player = new UM_Player { Id = r[1], Alias = r[2], AvatarUrl = r[3] } })
                 .ToList());
