@@ -63,36 +63,36 @@ namespace DG.Tweening
     // Tweens a Vector3 through a getter/setter; floats, ints and Vector2 are carried in it.
     public class Tweener : Tween
     {
-        readonly Func<Vector3> get;
-        readonly Action<Vector3> set;
+        readonly Func<Vector3> getter;
+        readonly Action<Vector3> setter;
         Vector3 start, end, change;
-        readonly bool rel;
-        internal int vib = -1;
-        internal float elast;
+        readonly bool relative;
+        internal int vibrato = -1;
+        internal float elasticity;
 
-        internal Tweener(object tg, Func<Vector3> g, Action<Vector3> s, Vector3 e, float d, bool r = false)
+        internal Tweener(object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 end, float duration, bool relative = false)
         {
-            target = tg; get = g; set = s; end = e; duration = d; rel = r;
+            this.target = target; this.getter = getter; this.setter = setter; this.end = end; this.duration = duration; this.relative = relative;
         }
 
         internal override void OnStart()
         {
-            start = get();
-            if (vib >= 0) return;
-            if (rel) end = start + end;
+            start = getter();
+            if (vibrato >= 0) return;
+            if (relative) end = start + end;
             change = end - start;
         }
 
-        internal override void Apply(float e, int l)
+        internal override void Apply(float e, int loop)
         {
-            if (vib >= 0)
+            if (vibrato >= 0)
             {
-                float s = (float)Math.Sin(e * Math.PI * vib);
-                set(start + end * ((s < 0 ? s * elast : s) * (1 - e)));
+                float s = (float)Math.Sin(e * Math.PI * vibrato);
+                setter(start + end * ((s < 0 ? s * elasticity : s) * (1 - e)));
                 return;
             }
-            Vector3 k = change * (loopType == LoopType.Incremental ? l : 0);
-            set((start + k) * (1 - e) + (end + k) * e);
+            Vector3 k = change * (loopType == LoopType.Incremental ? loop : 0);
+            setter((start + k) * (1 - e) + (end + k) * e);
         }
     }
 
@@ -114,7 +114,7 @@ namespace DG.Tweening
         }
 
         // Later items first, so the ones already playing get the last word.
-        internal override void Apply(float e, int l)
+        internal override void Apply(float e, int loop)
         {
             for (int i = items.Count - 1; i >= 0; i--)
             {
@@ -190,7 +190,7 @@ namespace DG.Tweening
         public static Tweener DOMoveY(this Transform t, float e, float d) => new Tweener(t,
             () => t.position, v => { Vector3 p = t.position; p.y = v.y; t.position = p; }, new Vector3(0, e, 0), d);
         public static Tweener DOPunchScale(this Transform t, Vector3 punch, float d, int vibrato = 10, float elasticity = 1) =>
-            new Tweener(t, () => t.localScale, v => t.localScale = v, punch, d) { vib = vibrato, elast = elasticity, ease = Ease.Linear };
+            new Tweener(t, () => t.localScale, v => t.localScale = v, punch, d) { vibrato = vibrato, elasticity = elasticity, ease = Ease.Linear };
         public static Tweener DOAnchorPos(this RectTransform t, Vector2 e, float d) =>
             new Tweener(t, () => t.anchoredPosition, v => t.anchoredPosition = v, e, d);
         public static Tweener DOOffset(this Material m, Vector2 e, float d) =>
