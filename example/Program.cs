@@ -41,37 +41,37 @@ public static class Program
         Engine.Quit();
     }
 
-    public static void Command(string[] w)
+    public static void Command(string[] words)
     {
-        if (w.Length == 0 || w[0].StartsWith("#"))
+        if (words.Length == 0 || words[0].StartsWith("#"))
         {
             return;
         }
-        switch (w[0])
+        switch (words[0])
         {
             case "wait":
-                Engine.Run(float.Parse(w[1], CultureInfo.InvariantCulture));
+                Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                 return;
             case "click":
-                Click(Find(w[1]), w[2], w.Skip(3).ToArray());
+                Click(Find(words[1]), words[2], words.Skip(3).ToArray());
                 break;
             case "toggle":
-                Toggle toggle = Find(w[1]).GetComponent<Toggle>();
+                Toggle toggle = Find(words[1]).GetComponent<Toggle>();
                 toggle.isOn = !toggle.isOn;
                 break;
             case "key":
-                Engine.Press(w[1]);
+                Engine.Press(words[1]);
                 break;
             case "drag":
-                float[] p = w.Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-                Engine.Mouse(true, new Vector3(p[0], p[1], 0f));
+                float[] coordinates = words.Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                Engine.Mouse(true, new Vector3(coordinates[0], coordinates[1], 0f));
                 Engine.Frame(1 / 60f);
-                Engine.Mouse(true, new Vector3(p[2], p[3], 0f));
+                Engine.Mouse(true, new Vector3(coordinates[2], coordinates[3], 0f));
                 Engine.Frame(1 / 60f);
-                Engine.Mouse(false, new Vector3(p[2], p[3], 0f));
+                Engine.Mouse(false, new Vector3(coordinates[2], coordinates[3], 0f));
                 break;
             case "hit":
-                if (!Engine.Contact(Find(w[1])))
+                if (!Engine.Contact(Find(words[1])))
                 {
                     Console.WriteLine("no ball in flight");
                 }
